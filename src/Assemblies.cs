@@ -44,9 +44,7 @@ namespace xNetBuilder
 				{
 					if (assembly.GlobalAssemblyCache == true)
 					{
-						// Keys here are lowercase display names, while LoadPath uses lowercase
-						// file names.
-						string szFileName = assembly.GetName().ToString().ToLower();
+						string szFileName = Path.GetFileName(assembly.Location).ToLower();
 
 						if (false == listAssemblies.ContainsKey(szFileName))
 							listAssemblies.Add(szFileName, assembly.Location);
