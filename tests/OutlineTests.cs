@@ -36,27 +36,29 @@ namespace xNetBuilder.Tests
 
 	public class OutlineTests
 	{
-		static string Dump(Type type, Scope scope)
+		static string Output(Action<StreamWriter> write)
 		{
 			using (MemoryStream memory = new MemoryStream())
 			{
 				StreamWriter sw = new StreamWriter(memory);
-				new AssemblyItem(typeof(OutlineTests).Assembly.Location).DumpType(sw, type, scope);
+				write(sw);
 				sw.Flush();
 				return Encoding.UTF8.GetString(memory.ToArray());
 			}
 		}
 
+		static string Dump(Type type, Scope scope)
+		{
+			return Output(sw => new AssemblyItem(typeof(OutlineTests).Assembly.Location).DumpType(sw, type, scope));
+		}
+
 		static string Write(Type type, Scope scope)
 		{
-			using (MemoryStream memory = new MemoryStream())
+			return Output(sw =>
 			{
-				StreamWriter sw = new StreamWriter(memory);
 				using (Writer writer = new Writer(sw, type, scope))
 					writer.Append("x\r\n");
-				sw.Flush();
-				return Encoding.UTF8.GetString(memory.ToArray());
-			}
+			});
 		}
 
 		[Fact]
