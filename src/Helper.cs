@@ -130,16 +130,22 @@ namespace xNetBuilder
 		{
 			string text = "";
 
-			if ((type.Attributes & TypeAttributes.Public) == TypeAttributes.Public || 
-				(type.Attributes & TypeAttributes.NestedPublic) == TypeAttributes.NestedPublic)
+			// The visibility values are numbers, not flags, so they are compared whole.
+			TypeAttributes visibility = type.Attributes & TypeAttributes.VisibilityMask;
+
+			if (visibility == TypeAttributes.Public || visibility == TypeAttributes.NestedPublic)
 			{
 				text += " public";
 			}
-			else if ((type.Attributes & TypeAttributes.NestedPrivate) == TypeAttributes.NestedPrivate)
+			else if (visibility == TypeAttributes.NestedPrivate)
 			{
 				text += " private";
 			}
-			else if ((type.Attributes & TypeAttributes.NestedFamily) == TypeAttributes.NestedFamily)
+			else if (visibility == TypeAttributes.NestedFamily)
+			{
+				text += " protected";
+			}
+			else if (visibility == TypeAttributes.NestedAssembly)
 			{
 				text += " internal";
 			}
@@ -166,8 +172,6 @@ namespace xNetBuilder
 
 		public static void FieldDetails(FieldInfo field, ref string modifier, ref string accessModifier, ref object value)
 		{
-			Type t = field.FieldType;
-
 			// Only static fields are read. Any exception from GetValue gives null, so one failing
 			// field does not stop the dump.
 			try
@@ -184,35 +188,38 @@ namespace xNetBuilder
 
 			FieldAttributes attr = field.Attributes;
 
-			bool isPrivate = (attr & FieldAttributes.Private) == FieldAttributes.Private;
-			bool isFamily = (attr & FieldAttributes.Family) == FieldAttributes.Family;
+			// The access values are numbers, not flags, so they are compared whole.
+			FieldAttributes access = attr & FieldAttributes.FieldAccessMask;
+
+			bool isPrivate = access == FieldAttributes.Private;
+			bool isFamily = access == FieldAttributes.Family;
 			bool isLiteral = (attr & FieldAttributes.Literal) == FieldAttributes.Literal;
-			bool isPublic = (attr & FieldAttributes.Public) == FieldAttributes.Public;
+			bool isPublic = access == FieldAttributes.Public;
 			bool isStatic = (attr & FieldAttributes.Static) == FieldAttributes.Static;
 			bool isInitOnly = (attr & FieldAttributes.InitOnly) == FieldAttributes.InitOnly;
-			bool isSealed = t.IsSealed;
 
 			if (isInitOnly)
 				modifier += isStatic ? "static readonly " : "readonly ";
 			else if (isLiteral)
 				modifier += "const ";
 			else if (isStatic)
-				modifier += isSealed ? "const " : "static ";
+				modifier += "static ";
 			else
 				modifier = (modifier ?? "");
 
-			// The checks run in order and later matches overwrite earlier ones, so public wins
-			// whenever its bits are set.
 			if (isPrivate)
 				accessModifier = "private ";
 
 			if (isFamily)
 				accessModifier = "protected ";
 
-			if ((attr & FieldAttributes.FamORAssem) == FieldAttributes.FamORAssem)
+			if (access == FieldAttributes.Assembly)
+				accessModifier = "internal ";
+
+			if (access == FieldAttributes.FamORAssem)
 				accessModifier = "protected internal ";
 
-			if ((attr & FieldAttributes.FamANDAssem) == FieldAttributes.FamANDAssem)
+			if (access == FieldAttributes.FamANDAssem)
 				accessModifier = "protected internal ";
 
 			if (isPublic) accessModifier = "public ";
@@ -228,11 +235,14 @@ namespace xNetBuilder
 
 			MethodAttributes attr = method.Attributes;
 
+			// The access values are numbers, not flags, so they are compared whole.
+			MethodAttributes access = attr & MethodAttributes.MemberAccessMask;
+
 			bool isAbstract = (attr & MethodAttributes.Abstract) == MethodAttributes.Abstract;
-			bool isFamily = (attr & MethodAttributes.Family) == MethodAttributes.Family;
+			bool isFamily = access == MethodAttributes.Family;
 			bool isFinal = (attr & MethodAttributes.Final) == MethodAttributes.Final;
-			bool isPrivate = (attr & MethodAttributes.Private) == MethodAttributes.Private;
-			bool isPublic = (attr & MethodAttributes.Public) == MethodAttributes.Public;
+			bool isPrivate = access == MethodAttributes.Private;
+			bool isPublic = access == MethodAttributes.Public;
 			bool isStatic = (attr & MethodAttributes.Static) == MethodAttributes.Static;
 			bool isVirtual = (attr & MethodAttributes.Virtual) == MethodAttributes.Virtual;
 			bool isInitialSlot = (attr & MethodAttributes.VtableLayoutMask) == MethodAttributes.VtableLayoutMask;
@@ -241,20 +251,19 @@ namespace xNetBuilder
 			modifier += isAbstract ? "abstract " : "";
 
 			// A virtual final method gets no modifier. One with the new-slot flag is written as
-			// virtual, and the rest are written as override or virtual depending on the family
-			// bit.
+			// virtual, and the rest, which reuse a base slot, as override.
 			if (!isAbstract && isVirtual == true)
 			{
 				if (isFinal) modifier = (modifier ?? "");
 				else if (isInitialSlot) modifier += "virtual ";
-				else if (isFamily == true) modifier += "override ";
-				else modifier += "virtual ";
+				else modifier += "override ";
 			}
 
 			if (isPrivate) accessModifier = "private ";
 			if (isFamily) accessModifier = "protected ";
-			if ((attr & MethodAttributes.FamORAssem) == MethodAttributes.FamORAssem) accessModifier = "protected internal ";
-			if ((attr & MethodAttributes.FamANDAssem) == MethodAttributes.FamANDAssem) accessModifier = "protected internal ";
+			if (access == MethodAttributes.Assembly) accessModifier = "internal ";
+			if (access == MethodAttributes.FamORAssem) accessModifier = "protected internal ";
+			if (access == MethodAttributes.FamANDAssem) accessModifier = "protected internal ";
 			if (isPublic) accessModifier = "public ";
 
 			return isAbstract;
@@ -292,7 +301,7 @@ namespace xNetBuilder
 			}
 			else
 			{
-				accessModifier = "protected";
+				accessModifier = "protected ";
 			}
 		}
 
@@ -315,7 +324,7 @@ namespace xNetBuilder
 			string modifier = "";
 
 			modifier += isParam ? "params " : "";
-			modifier += info.ParameterType.IsByRef ? "ref " : "";
+			modifier += info.ParameterType.IsByRef ? (info.IsOut && !info.IsIn ? "out " : "ref ") : "";
 
 			string name = info.Name;
 
@@ -332,7 +341,8 @@ namespace xNetBuilder
 
 		public static string ParameterType(Type type, bool isParam)
 		{
-			// The '&' of a by-ref type is dropped here because the caller adds the "ref " prefix.
+			// The '&' of a by-ref type is dropped here because the caller adds the "ref " or "out "
+			// prefix.
 			string name = Name(type, true).Replace("&", "");
 
 			name = FixTypes(name);
@@ -439,6 +449,10 @@ namespace xNetBuilder
 
 			if (type.IsGenericType || tickMark != -1)
 			{
+				// An array, pointer or by-ref type names its element type, followed by its own suffix.
+				if (type.HasElementType)
+					return Name(type.GetElementType(), wantGenerics) + type.Name.Substring(type.GetElementType().Name.Length);
+
 				string name = (tickMark != -1 ? type.Name.Substring(0, type.Name.IndexOf('`')) : (type.Name));
 
 				if (wantGenerics == true)

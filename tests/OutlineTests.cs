@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using xNetBuilder;
 using Xunit;
@@ -21,12 +22,17 @@ namespace xNetBuilder.Tests
 		public Sample(int size) { }
 		public int Size { get; set; }
 		public static object Tag;
+		internal static string Label;
 		public event EventHandler Changed;
 		public void Open() { }
 		private void Secret() { }
-		public static void Call(ref int count, params string[] names) { }
+		internal void Close() { }
+		public static void Call(ref int count, out int total, params string[] names) { total = count; }
 
 		public class Inner { }
+		private class Hidden { }
+		internal class Local { }
+		protected class Guarded { }
 	}
 
 	public interface IShape
@@ -70,7 +76,13 @@ namespace xNetBuilder.Tests
 
 			var parameters = typeof(Sample).GetMethod("Call").GetParameters();
 			Assert.Equal("ref int count", Helper.Parameter(parameters[0]));
-			Assert.Equal("params string[] names", Helper.Parameter(parameters[1]));
+			Assert.Equal("out int total", Helper.Parameter(parameters[1]));
+			Assert.Equal("params string[] names", Helper.Parameter(parameters[2]));
+
+			Func<string, string> nested = name => Helper.Attributes(typeof(Sample).GetNestedType(name, BindingFlags.NonPublic));
+			Assert.Equal("private", nested("Hidden"));
+			Assert.Equal("internal", nested("Local"));
+			Assert.Equal("protected", nested("Guarded"));
 		}
 
 		[Fact]
@@ -132,9 +144,11 @@ namespace xNetBuilder.Tests
 				Assert.Contains("// " + section + "\r\n", text);
 			Assert.Contains("public Sample(int size) {}", text);
 			Assert.Contains("public int Size { get; set; }", text);
-			Assert.Contains("public static void Call(ref int count, params string[] names) {}", text);
+			Assert.Contains("public static void Call(ref int count, out int total, params string[] names) {}", text);
+			Assert.Contains("\tinternal void Close() {}", text);
 			Assert.Contains("public event EventHandler Changed;", text);
 			Assert.Contains("public static object Tag;", text);
+			Assert.Contains("\tinternal static string Label;", text);
 			Assert.Contains("// Nested Items\r\n\t\tpublic class Inner : Object", text);
 			Assert.EndsWith("\t}\r\n}\r\n", text);
 		}
