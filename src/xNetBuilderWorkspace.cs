@@ -116,15 +116,13 @@ namespace xNetBuilder
 
 					// write the workspace
 					string strWorkspacePath = strDirectory + strWorkspaceName + ".zwi";
-					StreamWriter streamWorkspace = new StreamWriter(strWorkspacePath, false);
-					streamWorkspace.Write(string.Format(strWorkspace, strWorkspaceName));
-					streamWorkspace.Close();
+					using (StreamWriter streamWorkspace = new StreamWriter(strWorkspacePath, false))
+						streamWorkspace.Write(string.Format(strWorkspace, strWorkspaceName));
 
 					// write the project
 					strOutput = strDirectory + strWorkspaceName + ".zpi";
-					StreamWriter streamProject = new StreamWriter(strOutput, false);
-					streamProject.Write(string.Format(strProject, strWorkspaceName, strFiles.ToString()));
-					streamProject.Close();
+					using (StreamWriter streamProject = new StreamWriter(strOutput, false))
+						streamProject.Write(string.Format(strProject, strWorkspaceName, strFiles.ToString()));
 
 					// Both files are closed before this call, so the native code reads them
 					// complete.
