@@ -57,15 +57,15 @@ namespace xNetBuilder
 			}
 		}
 
-		private void LoadPath(string szPath)
+		private void LoadPath(string szPath, SearchOption searchOption = SearchOption.TopDirectoryOnly)
 		{
 			if (String.IsNullOrEmpty(szPath)) return;
 
 			// load up and add the assemblies to the list
 			if (Directory.Exists(szPath))
 			{
-				// Only the folder itself is searched for *.dll files, not its subfolders.
-				string[] szFiles = Directory.GetFiles(szPath, "*.dll");
+				// Only the folder itself is searched for *.dll files, unless its subfolders are asked for.
+				string[] szFiles = Directory.GetFiles(szPath, "*.dll", searchOption);
 
 				foreach (string szFile in szFiles)
 				{
@@ -107,6 +107,9 @@ namespace xNetBuilder
 				string szAlternatePath = o.ToString();
 				LoadPath(szAlternatePath);
 			}
+
+			if (rk != null)
+				rk.Close();
 		}
 
 		public void LoadAssemblyFolders()
@@ -128,6 +131,8 @@ namespace xNetBuilder
 				// The base path ends in a backslash, so each subkey name is appended directly.
 				LoadAssemblyFolder(folder + key.ToString());
 			}
+
+			rk.Close();
 		}
 
 		public void Load()
@@ -142,9 +147,9 @@ namespace xNetBuilder
 			string runtimeDirPath = RuntimeEnvironment.GetRuntimeDirectory();
 			LoadPath(runtimeDirPath);
 
-			// load assemblies from the Assembly root
+			// load assemblies from the Assembly root, whose DLLs sit in per-assembly subfolders
 			string assemblyDirPath = (Environment.SystemDirectory) + "\\..\\Assembly\\GAC";
-			LoadPath(assemblyDirPath);
+			LoadPath(assemblyDirPath, SearchOption.AllDirectories);
 
 			//
 			// go through the assemblies and add each assembly to the list
