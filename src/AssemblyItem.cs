@@ -437,7 +437,7 @@ namespace xNetBuilder
             if (type.IsInterface) { DumpInterface(sw, type, scope); return; }
             if (type.IsValueType && !type.IsPrimitive) { DumpStructure(sw, type, scope); return; }
         }
-        public void DumpTypes(StreamWriter sw, ProgessIndicator progress, Scope scope)
+        public void DumpTypes(StreamWriter sw, ProgressIndicator progress, Scope scope)
         {
             foreach (var type in (from item in Query.Types(assembly) orderby item.Namespace select item))
             {
@@ -451,7 +451,7 @@ namespace xNetBuilder
         /// Writes a fixed framework type to DumpTest.cs as a self-check. The progress argument is
         /// never called.
         /// </summary>
-        public string DumpTest(string strDirectory, ProgessIndicator progress)
+        public string DumpTest(string strDirectory, ProgressIndicator progress)
         {
             string szFileName = strDirectory + "DumpTest.cs";
             using (StreamWriter sw = new StreamWriter(szFileName, false))
@@ -481,7 +481,7 @@ namespace xNetBuilder
             return szFileName;
         }
 
-        public string Dump(string szDirectory, ProgessIndicator progress)
+        public string Dump(string szDirectory, ProgressIndicator progress)
         {
             // Returns null when the load failed. The caller gets null both for this and for a
             // failed export.

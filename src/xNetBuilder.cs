@@ -10,7 +10,7 @@ namespace xNetBuilder
 	/// <summary>
 	/// Dump raises this once per assembly with null event arguments.
 	/// </summary>
-	public delegate void ProgessIndicator(object sender, EventArgs e);
+	public delegate void ProgressIndicator(object sender, EventArgs e);
 
 	/// <summary>
 	/// The main window: lists the assemblies found and writes their outlines, workspace and tag

@@ -66,7 +66,7 @@ namespace xNetBuilder
 		/// </summary>
 		public int Dump(string strWorkspaceName, string strDirectory,
 						System.Windows.Forms.ListBox.ObjectCollection Items,
-						ProgessIndicator progress)
+						ProgressIndicator progress)
 		{
 			szErrorMessage = "";
 
