@@ -60,15 +60,15 @@ namespace xNetBuilder
                     // accessor with any other parameter count writes no line.
                     if (_event_add_method.GetParameters().Length == 1)
                     {
-                        string accessor = "", access = "";
-                        Helper.MethodDetails(_event_add_method, ref accessor, ref access);
+                        string modifier = "", access = "";
+                        Helper.MethodDetails(_event_add_method, ref modifier, ref access);
 
                         ParameterInfo _param = _event_add_method.GetParameters()[0];
                         // The format has five slots and six arguments, so the parameter name is
                         // never printed.
                         writer.Append("{0}{1}{2}{3}{4};\r\n", new object[] {
                             access,
-                            accessor,
+                            modifier,
                             "event ",
                             Helper.Name(_param.ParameterType, true) + " ",
                             _event.Name,
@@ -80,10 +80,10 @@ namespace xNetBuilder
         }
         public void WriteMethod(Writer writer, Type parent, MethodBase method)
         {
-            string accessor = "", access = "";
+            string modifier = "", access = "";
             if (method == null)
                 return;
-            Helper.MethodDetails(method, ref accessor, ref access);
+            Helper.MethodDetails(method, ref modifier, ref access);
 
             // Constructors print the reflected type's short name in place of ".ctor".
             string name = method.IsConstructor ? Helper.Name(method.ReflectedType, false) : method.Name;
@@ -97,19 +97,19 @@ namespace xNetBuilder
             if (method.IsConstructor)
                 writer.Append("{0}{1}{2}{3}({4}){5}\r\n", new object[]
                 {
-                    access, accessor, name, method_args , parameters, body
+                    access, modifier, name, method_args , parameters, body
                 });
             else
                 writer.Append("{0}{1}{2} {3}{4}({5}){6}\r\n", new object[]
                 {
-                    access, accessor, Helper.ReturnType(((MethodInfo)method).ReturnType), name, method_args , parameters, body
+                    access, modifier, Helper.ReturnType(((MethodInfo)method).ReturnType), name, method_args , parameters, body
                 });
         }
         public void WriteField(Writer writer, Type type, FieldInfo field)
         {
             object value = null;
-            string accessor = "", access = "";
-            Helper.FieldDetails(field, ref accessor, ref access, ref value);
+            string modifier = "", access = "";
+            Helper.FieldDetails(field, ref modifier, ref access, ref value);
             if (value != null && value.ToString().Length > 0)
             {
                 // The result is discarded on the next line, so fields always print without an
@@ -121,7 +121,7 @@ namespace xNetBuilder
                     writer.Append("{0}{1}{2} {3} = {4};\r\n", new object[]
                     {
                         access,
-                        accessor,
+                        modifier,
                         Helper.ReturnType(field.FieldType),
                         field.Name,
                         field_value
@@ -132,7 +132,7 @@ namespace xNetBuilder
                     writer.Append("{0}{1}{2} {3};\r\n", new object[]
                     {
                         access,
-                        accessor,
+                        modifier,
                         Helper.ReturnType(field.FieldType),
                         field.Name
                     });
@@ -143,7 +143,7 @@ namespace xNetBuilder
                 writer.Append("{0}{1}{2} {3};\r\n", new object[]
                 {
                     access,
-                    accessor,
+                    modifier,
                     Helper.ReturnType(field.FieldType),
                     field.Name
                 });
@@ -151,8 +151,8 @@ namespace xNetBuilder
         }
         public void WriteProperty(Writer writer, Type type, PropertyInfo property)
         {
-            string accessor = "", access = "";
-            Helper.PropertyDetails(property, ref accessor, ref access);
+            string modifier = "", access = "";
+            Helper.PropertyDetails(property, ref modifier, ref access);
 
             string param = "";
             // Nested property types are prefixed with the declaring type's name. Generic declaring
@@ -166,7 +166,7 @@ namespace xNetBuilder
             writer.Append("{0}{1}{2}{3} {4}", new object[]
             {
                 access,
-                accessor,
+                modifier,
                 param,
                 Helper.ReturnType(property.PropertyType),
                 property.Name
@@ -177,7 +177,7 @@ namespace xNetBuilder
             if (property.CanWrite) writer.Write("set; ");
             writer.Write("}}\r\n");
         }
-        public void WriteType(Writer writer, Type type, string ctor)
+        public void WriteType(Writer writer, Type type, string keyword)
         {
             // base types
             string basetype = "";
@@ -201,7 +201,7 @@ namespace xNetBuilder
             writer.Append("{0} {1} {2}{3}\r\n", new object[]
             {
                 Helper.Attributes(type),
-                ctor,
+                keyword,
                 Helper.Name(type, true),
                 basetype
             });
@@ -329,7 +329,7 @@ namespace xNetBuilder
         }
         public void DumpNamespace(StreamWriter sw)
         {
-            string szAssemblyText = "";
+            string szNamespaceText = "";
             // Only the keys are used; the dictionary removes duplicates.
             Dictionary<string, object> seen = new Dictionary<string, object>();
             foreach (Type item in Query.Namespaces(assembly))
@@ -347,21 +347,21 @@ namespace xNetBuilder
             }
             foreach (string item in (from item in new List<string>(seen.Keys) orderby item.ToString() select item))
             {
-                szAssemblyText += string.Format("namespace {0}\r\n{{\r\n}}\r\n", item);
+                szNamespaceText += string.Format("namespace {0}\r\n{{\r\n}}\r\n", item);
             }
-            sw.Write(szAssemblyText);
+            sw.Write(szNamespaceText);
         }
 
         /// <summary>
         /// Any member that is null, non-constant-valued or not parseable as an int sorts as 0. A
         /// value outside Int32 range also gives 0.
         /// </summary>
-        private static int TryToParse(FieldInfo value)
+        private static int TryToParse(FieldInfo field)
         {
-            if (value == null) return 0;
-            if (value.GetRawConstantValue() == null) return 0;
+            if (field == null) return 0;
+            if (field.GetRawConstantValue() == null) return 0;
             int ret;
-            if (!Int32.TryParse(value.GetRawConstantValue().ToString(), out ret))
+            if (!Int32.TryParse(field.GetRawConstantValue().ToString(), out ret))
                 return 0;
             return ret;
         }
@@ -375,8 +375,7 @@ namespace xNetBuilder
                 var fields = Query.Fields(type);
                 writer.NestedLevel += 1;
                 // Enum members are ordered by numeric value rather than by name.
-                Func<FieldInfo, int> action = item => TryToParse(item);
-                foreach (var item in (from item in fields orderby action(item) select item))
+                foreach (var item in (from item in fields orderby TryToParse(item) select item))
                 {
                     object value = item.GetRawConstantValue();
                     // A null or empty constant value writes the name without "= value".
@@ -464,10 +463,10 @@ namespace xNetBuilder
                     sw.Write(String.Format("//--    Version: {0}\r\n", myAssembly.ImageRuntimeVersion));
                     sw.Write(String.Format("//-- Created By: Zeus IDE\r\n\r\n"));
 
-                    LinkedListNode<string> type = new LinkedListNode<string>("Test");
+                    LinkedListNode<string> node = new LinkedListNode<string>("Test");
                     // GetType on this node gives the closed generic node type, which exercises the
                     // generic name handling.
-                    DumpType(sw, type.GetType(), Scope.Normal);
+                    DumpType(sw, node.GetType(), Scope.Normal);
                 }
                 catch (Exception ex)
                 {
