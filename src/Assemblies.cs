@@ -129,7 +129,7 @@ namespace xNetBuilder
 			foreach (string key in keys)
 			{
 				// The base path ends in a backslash, so each subkey name is appended directly.
-				LoadAssemblyFolder(folder + key.ToString());
+				LoadAssemblyFolder(folder + key);
 			}
 
 			rk.Close();
@@ -148,7 +148,7 @@ namespace xNetBuilder
 			LoadPath(runtimeDirPath);
 
 			// load assemblies from the Assembly root, whose DLLs sit in per-assembly subfolders
-			string assemblyDirPath = (Environment.SystemDirectory) + "\\..\\Assembly\\GAC";
+			string assemblyDirPath = Environment.SystemDirectory + "\\..\\Assembly\\GAC";
 			LoadPath(assemblyDirPath, SearchOption.AllDirectories);
 
 			//
@@ -157,14 +157,14 @@ namespace xNetBuilder
 			// alphabetically. this makes it easier for the user
 			//
 
-			List<string> szFiles = new List<string>(listAssemblies.Keys);
+			List<string> szFileNames = new List<string>(listAssemblies.Keys);
 
 			// Sorting the keys orders the list alphabetically by lowercase name.
-			szFiles.Sort();
+			szFileNames.Sort();
 
-			foreach (string assemblyPath in szFiles)
+			foreach (string szFileName in szFileNames)
 			{
-				AssemblyItem assemblyItem = new AssemblyItem(listAssemblies[assemblyPath].ToString());
+				AssemblyItem assemblyItem = new AssemblyItem(listAssemblies[szFileName]);
 
 				// Entries that fail IsValid are dropped without notice. The rest are added with
 				// the second argument set to false.

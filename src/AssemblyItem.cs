@@ -337,7 +337,7 @@ namespace xNetBuilder
                 string name = "";
                 // Every prefix is recorded, so "A.B.C" yields "A", "A.B" and "A.B.C", each as an
                 // empty namespace block.
-                foreach (string segment in item.Namespace.ToString().Split('.'))
+                foreach (string segment in item.Namespace.Split('.'))
                 {
                     if (name.Length > 0) name += ".";
                     name += segment;
@@ -345,7 +345,7 @@ namespace xNetBuilder
                         seen.Add(name, null);
                 }
             }
-            foreach (string item in (from item in new List<string>(seen.Keys) orderby item.ToString() select item))
+            foreach (string item in (from item in seen.Keys orderby item select item))
             {
                 szNamespaceText += string.Format("namespace {0}\r\n{{\r\n}}\r\n", item);
             }

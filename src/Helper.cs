@@ -204,8 +204,6 @@ namespace xNetBuilder
 				modifier += "const ";
 			else if (isStatic)
 				modifier += "static ";
-			else
-				modifier = (modifier ?? "");
 
 			if (isPrivate)
 				accessModifier = "private ";
@@ -409,7 +407,7 @@ namespace xNetBuilder
 				// Values of these types are never written out.
 				value = null;
 			}
-			else if (type == typeof(char) || type == typeof(Char))
+			else if (type == typeof(char))
 			{
 				int iValue = Convert.ToInt32(value);
 				// A char of 0 or above 255 is printed as hex inside quotes, e.g. 0x2028 gives

@@ -136,7 +136,7 @@ namespace xNetBuilder
         {
             // Without binding flags only public nested types are returned, whatever ExportPrivate
             // says.
-            return type.GetNestedTypes().Select<Type,Type>(item => item);
+            return type.GetNestedTypes();
         }
         public static IEnumerable<PropertyInfo> Properties(Type type)
         {
