@@ -243,7 +243,7 @@ namespace xNetBuilder
 			bool isPublic = access == MethodAttributes.Public;
 			bool isStatic = (attr & MethodAttributes.Static) == MethodAttributes.Static;
 			bool isVirtual = (attr & MethodAttributes.Virtual) == MethodAttributes.Virtual;
-			bool isInitialSlot = (attr & MethodAttributes.VtableLayoutMask) == MethodAttributes.VtableLayoutMask;
+			bool isNewSlot = (attr & MethodAttributes.NewSlot) == MethodAttributes.NewSlot;
 
 			modifier += isStatic ? "static " : "";
 			modifier += isAbstract ? "abstract " : "";
@@ -253,7 +253,7 @@ namespace xNetBuilder
 			if (!isAbstract && isVirtual == true)
 			{
 				if (isFinal) modifier = (modifier ?? "");
-				else if (isInitialSlot) modifier += "virtual ";
+				else if (isNewSlot) modifier += "virtual ";
 				else modifier += "override ";
 			}
 
@@ -451,7 +451,7 @@ namespace xNetBuilder
 				if (type.HasElementType)
 					return Name(type.GetElementType(), wantGenerics) + type.Name.Substring(type.GetElementType().Name.Length);
 
-				string name = (tickMark != -1 ? type.Name.Substring(0, type.Name.IndexOf('`')) : (type.Name));
+				string name = tickMark != -1 ? type.Name.Substring(0, tickMark) : type.Name;
 
 				if (wantGenerics == true)
 				{
