@@ -120,8 +120,8 @@ namespace xNetBuilder
 						streamWorkspace.Write(string.Format(strWorkspace, strWorkspaceName));
 
 					// write the project
-					strOutput = strDirectory + strWorkspaceName + ".zpi";
-					using (StreamWriter streamProject = new StreamWriter(strOutput, false))
+					string strProjectPath = strDirectory + strWorkspaceName + ".zpi";
+					using (StreamWriter streamProject = new StreamWriter(strProjectPath, false))
 						streamProject.Write(string.Format(strProject, strWorkspaceName, strFiles.ToString()));
 
 					// Both files are closed before this call, so the native code reads them
